@@ -189,7 +189,7 @@ namespace WelteNo
             }
             else
             {
-                strSql.Append("and display=1");
+                strSql.Append("and display=1 ");
             }
             // LoginUser, LoginName, LoginTime and LoginTimeto must all be non-null, since each one
             // is trimmed. A blank value leaves its filter out.
@@ -232,7 +232,7 @@ namespace WelteNo
             }
             else
             {
-                strSql.Append("and display=1");
+                strSql.Append("and display=1 ");
             }
             if (!string.IsNullOrEmpty(LoginUser.Trim()))
             {
