@@ -1,10 +1,10 @@
 #!/usr/bin/env bash
-# Stand-in for SQL Server, which can't be had here: this machine's PostgreSQL (installed where absent), a fresh
-# database and login welteno/welteno on localhost, the T-SQL the project's SQL uses, and src/schema.sql.
+# Stand-in for SQL Server, which can't be had here: PostgreSQL (installed where absent), a
+# fresh database and login welteno/welteno on localhost, T-SQL shims, and src/schema.sql.
 set -e
 cd "$(dirname "$0")/.."
 command -v pg_ctlcluster >/dev/null || { apt-get update && apt-get install -y postgresql; }
-service postgresql start
+pg_isready -q || { rm -f /run/postgresql/.s*; service postgresql start; }
 pg() { runuser -u postgres -- psql -qv ON_ERROR_STOP=1 "$@"; }
 pg -c "drop database if exists welteno with (force)" -c "drop role if exists welteno" \
   -c "create role welteno login password 'welteno'" -c "create database welteno owner welteno"
